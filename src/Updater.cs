@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using System.Windows.Forms;
 using UpdateManagerCore;
 
 using Microsoft.Win32;
