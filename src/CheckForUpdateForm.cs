@@ -100,7 +100,7 @@ namespace UpdateManagerUI
             _actionLabel.Rtf = Properties.Resources.DownloadingStatusPart1 + _updateController.UpdateVersion + Properties.Resources.DownloadingStatusPart2;
             Update();
 
-            bool downloadSuccessful = false;
+            bool downloadSuccessful = _updateController.DownloadUpdates(_updateAvailable, false);
             if (downloadSuccessful)
             {          
                 _actionLabel.Rtf = Properties.Resources.DownloadCompleteText;
