@@ -62,8 +62,7 @@ namespace UpdateManagerUI
                 // Check for Update and display Checking status window.
                 annoyingProgressUpdateThread = new Thread(ShowCheckingProgressForm);
                 // The progress dialog runs on its own thread because ShowDialog blocks until the
-                // form closes. The thread is aborted in finally to remove the dialog once the
-                // check ends.
+                // form closes. The dialog is closed in finally once the check ends.
                 annoyingProgressUpdateThread.Start();
 
                 // No progress callback is passed; the progress dialogs use a marquee bar, so no
@@ -97,7 +96,7 @@ namespace UpdateManagerUI
             {
                 if (annoyingProgressUpdateThread != null) 
                 {
-                    annoyingProgressUpdateThread.Abort();
+                    CloseProgressForm(annoyingProgressUpdateThread);
                 }
             }
 
@@ -133,7 +132,7 @@ namespace UpdateManagerUI
                     {
                         if (annoyingProgressUpdateThread != null)
                         {
-                            annoyingProgressUpdateThread.Abort();
+                            CloseProgressForm(annoyingProgressUpdateThread);
                         }
                     }
 
@@ -180,24 +179,49 @@ namespace UpdateManagerUI
             return regkey != null;
         }
 
+        /// <summary>
+        /// Closes the progress form through SignalClose on its own thread, once its window exists,
+        /// and waits for that thread to dispose of it and end.
+        /// </summary>
+        private void CloseProgressForm(Thread progressThread)
+        {
+            while (progressThread.IsAlive && (_progressForm == null || !_progressForm.IsHandleCreated))
+            {
+                Thread.Sleep(10);
+            }
+            try
+            {
+                _progressForm.Invoke(new MethodInvoker(_progressForm.SignalClose));
+            }
+            catch (InvalidOperationException)
+            {
+                // The form was closed by hand first, and is disposed.
+            }
+            progressThread.Join();
+        }
+
         private void ShowCheckingProgressForm() 
         {
             // The form is created on the progress thread and belongs to it. _productTitle must
             // therefore be set before that thread starts.
-            _progressForm = new UpdateForm(this._productTitle);
-            _progressForm.IsMultiUseButtonVisible = false;            
-            _progressForm.ShowDialog();
+            using (_progressForm = new UpdateForm(this._productTitle))
+            {
+                _progressForm.IsMultiUseButtonVisible = false;            
+                _progressForm.ShowDialog();
+            }
         }
 
         private void ShowDownloadingProgressForm() 
         {
-            _progressForm = new UpdateForm(this._productTitle);
-            // Reads UpdateVersion after the check has finished, the same value the update dialog
-            // showed.
-            _progressForm.ActionLabelText = Properties.Resources.DownloadingStatusPart1 + _controller.UpdateVersion + Properties.Resources.DownloadingStatusPart2;
-            _progressForm.IsDownloadVisible = false;
-            _progressForm.IsMultiUseButtonVisible = false; 
-            _progressForm.ShowDialog();
+            using (_progressForm = new UpdateForm(this._productTitle))
+            {
+                // Reads UpdateVersion after the check has finished, the same value the update dialog
+                // showed.
+                _progressForm.ActionLabelText = Properties.Resources.DownloadingStatusPart1 + _controller.UpdateVersion + Properties.Resources.DownloadingStatusPart2;
+                _progressForm.IsDownloadVisible = false;
+                _progressForm.IsMultiUseButtonVisible = false; 
+                _progressForm.ShowDialog();
+            }
         }
 
         private bool ShowInstallForm(string productTitle) 
