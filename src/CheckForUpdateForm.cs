@@ -97,19 +97,19 @@ namespace UpdateManagerUI
         private void DownloadButtonClick(object sender, EventArgs eventArgs) 
         {        
             _downloadButton.Enabled = false;
-            _actionLabel.Rtf = Properties.Resources.DownloadingStatusPart1 + _updateController.UpdateVersion + Properties.Resources.DownloadingStatusPart2;
+            _actionLabel.Text = Properties.Resources.DownloadingStatusPart1 + _updateController.UpdateVersion + Properties.Resources.DownloadingStatusPart2;
             Update();
 
             bool downloadSuccessful = _updateController.DownloadUpdates(_updateAvailable, false);
             if (downloadSuccessful)
             {          
-                _actionLabel.Rtf = Properties.Resources.DownloadCompleteText;
+                _actionLabel.Text = Properties.Resources.DownloadCompleteText;
                 _downloadButton.Visible = false;
                 _installButton.Visible = true;
             }
             else  
             {
-                _actionLabel.Rtf = Properties.Resources.DownloadFailureText;
+                _actionLabel.Text = Properties.Resources.DownloadFailureText;
                 _downloadButton.Visible = false;
                 _installButton.Visible = false;
             }
@@ -173,7 +173,7 @@ namespace UpdateManagerUI
         {
             if (_updateAvailable)
             {
-                _actionLabel.Rtf = Properties.Resources.UpdateAvailableTextPart1 + _updateController.UpdateVersion + Properties.Resources.UpdateAvailableTextPart2;
+                _actionLabel.Text = Properties.Resources.UpdateAvailableTextPart1 + _updateController.UpdateVersion + Properties.Resources.UpdateAvailableTextPart2;
                 
                 _downloadButton.Visible = true;
                 // The designer gives this button a DialogResult of Cancel; only its caption
@@ -183,7 +183,7 @@ namespace UpdateManagerUI
             }              
             else
             {
-                _actionLabel.Rtf = Properties.Resources.ProductUpToDateText;
+                _actionLabel.Text = Properties.Resources.ProductUpToDateText;
                 _cancelButton.Text = Properties.Resources.CloseButtonText;
                 _cancelButton.Enabled = true;
             }

@@ -30,9 +30,9 @@ namespace UpdateManagerUI
 
         public string ActionLabelText
         {
-            get { return _actionLabel.Rtf; }
-            // Writes the Rtf property, and null becomes an empty string.
-            set { _actionLabel.Rtf = (value != null) ? value : string.Empty; }
+            get { return _actionLabel.Text; }
+            // Writes the plain-text Text property, and null becomes an empty string.
+            set { _actionLabel.Text = (value != null) ? value : string.Empty; }
         }
 
         public bool IsDownloadVisible

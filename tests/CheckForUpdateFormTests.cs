@@ -17,6 +17,7 @@ namespace UpdateManagerUI.Tests
                 DialogResult result = DialogResult.None;
                 Assert.Equal(new[] { "Download Cancel", "Install Cancel" },
                     Stand.Answer(() => result = form.ShowDialog(), "_downloadButton", "_installButton"));
+                Assert.StartsWith("An update is available. Update to the latest version 2.0...\n", Stand.Texts[0]);
                 Assert.Equal(DialogResult.OK, result);
                 Assert.True(form.UpdateAvailable);
                 Assert.True(File.Exists(Stand.InstallerLog));
@@ -33,5 +34,6 @@ namespace UpdateManagerUI.Tests
                 Assert.False(form.UpdateAvailable);
             }
         }
+
     }
 }

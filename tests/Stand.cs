@@ -55,6 +55,11 @@ namespace UpdateManagerUI.Tests
         }
 
         /// <summary>
+        /// The action text of each dialog that the last Answer answered, as it was when answered.
+        /// </summary>
+        public static readonly List<string> Texts = new List<string>();
+
+        /// <summary>
         /// Runs the job while pressing the named buttons in turn on this thread's dialogs, each once it
         /// is shown and enabled. Returns what each answered dialog offered: its visible buttons' texts.
         /// A dialog left with nothing to press, or unanswered for 20 seconds, is closed as "unanswered".
@@ -64,6 +69,7 @@ namespace UpdateManagerUI.Tests
             List<string> offered = new List<string>();
             Queue<string> queue = new Queue<string>(buttons);
             DateTime deadline = DateTime.Now.AddSeconds(20);
+            Texts.Clear();
             using (Timer timer = new Timer { Interval = 200 })
             {
                 timer.Tick += delegate
@@ -75,6 +81,7 @@ namespace UpdateManagerUI.Tests
                         if (found.Length == 1 && found[0].Visible && found[0].Enabled)
                         {
                             offered.Add(string.Join(" ", form.Controls.Find("panel1", false)[0].Controls.Cast<Control>().Where(c => c.Visible).Select(c => c.Text)));
+                            Texts.Add(form.Controls.Find("_actionLabel", true)[0].Text);
                             queue.Dequeue();
                             deadline = DateTime.Now.AddSeconds(20);
                             ((Button)found[0]).PerformClick();

@@ -27,6 +27,7 @@ namespace UpdateManagerUI.Tests
 
             Assert.Equal(new[] { "Download Cancel", "Install Cancel" },
                 Stand.Answer(() => updater.Update("P", "Product", "1.0", null, false), "_downloadButton", "_installButton"));
+            Assert.StartsWith("An update is available. Update to the latest version 2.0...\n", Stand.Texts[0]);
             Assert.True(updater.IsUpdateAvailable);
             Assert.True(updater.IsUpdateSuccessful);
             Assert.Contains(Path.Combine("32", "ProductSetup.exe"), File.ReadAllText(Stand.InstallerLog));
