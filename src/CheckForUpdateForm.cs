@@ -183,7 +183,7 @@ namespace UpdateManagerUI
             }              
             else
             {
-                _actionLabel.Text = Properties.Resources.ProductUpToDateText;
+                _actionLabel.Text = (e.Error != null) ? e.Error.Message : Properties.Resources.ProductUpToDateText;
                 _cancelButton.Text = Properties.Resources.CloseButtonText;
                 _cancelButton.Enabled = true;
             }

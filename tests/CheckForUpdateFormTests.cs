@@ -35,5 +35,17 @@ namespace UpdateManagerUI.Tests
             }
         }
 
+        [Fact]
+        public void AFailedCheckIsShownAndNotTakenForUpToDate()
+        {
+            Stand.Server(Entry);
+            Directory.Delete(Stand.Folder, true);
+            using (CheckForUpdateForm form = new CheckForUpdateForm("P", "Product", "1.0"))
+            {
+                Assert.Equal(new[] { "Close" }, Stand.Answer(() => form.ShowDialog(), "_cancelButton"));
+                Assert.False(form.UpdateAvailable);
+                Assert.Contains("updates.xml", Stand.Texts[0]);
+            }
+        }
     }
 }
