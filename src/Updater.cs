@@ -175,8 +175,10 @@ namespace UpdateManagerUI
         /// </summary>
         private bool Is64Bit()
         {
-            RegistryKey regkey = Registry.LocalMachine.OpenSubKey(@Windows64bitKey);
-            return regkey != null;
+            using (RegistryKey regkey = Registry.LocalMachine.OpenSubKey(@Windows64bitKey))
+            {
+                return regkey != null;
+            }
         }
 
         /// <summary>
