@@ -52,7 +52,7 @@ namespace UpdateManagerUI
         public void Update(string productID, string productTitle, string productTitle64, string currentVersion, string current64Version, string countryCode, bool forceUpdate)
         {
             _productTitle = productTitle;
-            Thread annoyingProgressUpdateThread = null;
+            Thread progressThread = null;
             bool isUpdate32Available = false;
             bool isUpdate64Available = false;
             bool success = false;
@@ -60,10 +60,10 @@ namespace UpdateManagerUI
             try
             {
                 // Check for Update and display Checking status window.
-                annoyingProgressUpdateThread = new Thread(ShowCheckingProgressForm);
+                progressThread = new Thread(ShowCheckingProgressForm);
                 // The progress dialog runs on its own thread because ShowDialog blocks until the
                 // form closes. The dialog is closed in finally once the check ends.
-                annoyingProgressUpdateThread.Start();
+                progressThread.Start();
 
                 // No progress callback is passed; the progress dialogs use a marquee bar, so no
                 // percentages are needed.
@@ -94,9 +94,9 @@ namespace UpdateManagerUI
             }
             finally
             {
-                if (annoyingProgressUpdateThread != null) 
+                if (progressThread != null) 
                 {
-                    CloseProgressForm(annoyingProgressUpdateThread);
+                    CloseProgressForm(progressThread);
                 }
             }
 
@@ -117,8 +117,8 @@ namespace UpdateManagerUI
                     // Download Update and display Downloading status window.
                     try
                     {
-                        annoyingProgressUpdateThread = new Thread(ShowDownloadingProgressForm);
-                        annoyingProgressUpdateThread.Start();
+                        progressThread = new Thread(ShowDownloadingProgressForm);
+                        progressThread.Start();
 
                         success = _controller.DownloadUpdates(isUpdate32Available, isUpdate64Available);
                         Quatalor.Common.QuatalorLogger.LogMessage("Download started for : " + _controller.UpdateVersion);
@@ -130,9 +130,9 @@ namespace UpdateManagerUI
                     }
                     finally
                     {
-                        if (annoyingProgressUpdateThread != null)
+                        if (progressThread != null)
                         {
-                            CloseProgressForm(annoyingProgressUpdateThread);
+                            CloseProgressForm(progressThread);
                         }
                     }
 
@@ -229,16 +229,16 @@ namespace UpdateManagerUI
         private bool ShowInstallForm(string productTitle) 
         {
             bool retValue = false;
-            using (UpdateForm form1 = new UpdateForm(productTitle)) 
+            using (UpdateForm form = new UpdateForm(productTitle)) 
             {
-                form1.ActionLabelText = Properties.Resources.DownloadCompleteText;
-                form1.MultiUseButtonText = Properties.Resources.CancelButtonText;
-                form1.IsMultiUseButtonEnabled = true;
-                form1.IsMultiUseButtonVisible = true;   // Show Cancel button.
-                form1.IsDownloadVisible = false;
-                form1.IsProgressBarVisible = false;
-                form1.IsInstallVisible = true;          // Show Install button.
-                DialogResult result = form1.ShowDialog();            
+                form.ActionLabelText = Properties.Resources.DownloadCompleteText;
+                form.MultiUseButtonText = Properties.Resources.CancelButtonText;
+                form.IsMultiUseButtonEnabled = true;
+                form.IsMultiUseButtonVisible = true;   // Show Cancel button.
+                form.IsDownloadVisible = false;
+                form.IsProgressBarVisible = false;
+                form.IsInstallVisible = true;          // Show Install button.
+                DialogResult result = form.ShowDialog();            
                 // The designer gives Install a DialogResult of OK and the multi-use button Cancel,
                 // so only Install returns true.
                 retValue = (result == DialogResult.OK);
@@ -249,15 +249,15 @@ namespace UpdateManagerUI
         private bool ShowUpdate(string productTitle, string updateVersion) 
         {
             bool retValue=true;
-            using (UpdateForm form1 = new UpdateForm(productTitle)) 
+            using (UpdateForm form = new UpdateForm(productTitle)) 
             {
-                form1.ActionLabelText = Properties.Resources.UpdateAvailableTextPart1 + updateVersion + Properties.Resources.UpdateAvailableTextPart2;
-                form1.MultiUseButtonText = Properties.Resources.CancelButtonText;
-                form1.IsMultiUseButtonEnabled = true;
-                form1.IsMultiUseButtonVisible = true;   // Show Cancel button.
-                form1.IsDownloadVisible = true;         // Show Download button.
-                form1.IsProgressBarVisible = false;
-                DialogResult result = form1.ShowDialog();            
+                form.ActionLabelText = Properties.Resources.UpdateAvailableTextPart1 + updateVersion + Properties.Resources.UpdateAvailableTextPart2;
+                form.MultiUseButtonText = Properties.Resources.CancelButtonText;
+                form.IsMultiUseButtonEnabled = true;
+                form.IsMultiUseButtonVisible = true;   // Show Cancel button.
+                form.IsDownloadVisible = true;         // Show Download button.
+                form.IsProgressBarVisible = false;
+                DialogResult result = form.ShowDialog();            
                 retValue = (result == DialogResult.OK);
             }
             return retValue;
@@ -265,14 +265,14 @@ namespace UpdateManagerUI
 
         private void ShowNoUpdateForm(string productTitle) 
         {
-            using (UpdateForm form1 = new UpdateForm(productTitle)) 
+            using (UpdateForm form = new UpdateForm(productTitle)) 
             {
-                form1.ActionLabelText = Properties.Resources.ProductUpToDateText;
-                form1.MultiUseButtonText = Properties.Resources.CloseButtonText;
-                form1.IsMultiUseButtonVisible = true;
-                form1.IsMultiUseButtonEnabled = true;
-                form1.IsProgressBarVisible = false;
-                form1.ShowDialog();            
+                form.ActionLabelText = Properties.Resources.ProductUpToDateText;
+                form.MultiUseButtonText = Properties.Resources.CloseButtonText;
+                form.IsMultiUseButtonVisible = true;
+                form.IsMultiUseButtonEnabled = true;
+                form.IsProgressBarVisible = false;
+                form.ShowDialog();            
             }
         }
     }
