@@ -84,8 +84,7 @@ namespace UpdateManagerUI
                         }
                     }
                 }
-                // True when either flag is true.
-                _isUpdateAvailable = ( isUpdate32Available ) ? true : isUpdate64Available;
+                _isUpdateAvailable = isUpdate32Available || isUpdate64Available;
             }
             catch ( Exception e )
             {
@@ -175,7 +174,7 @@ namespace UpdateManagerUI
         /// </summary>
         private bool Is64Bit()
         {
-            using (RegistryKey regkey = Registry.LocalMachine.OpenSubKey(@Windows64bitKey))
+            using (RegistryKey regkey = Registry.LocalMachine.OpenSubKey(Windows64bitKey))
             {
                 return regkey != null;
             }
@@ -228,7 +227,6 @@ namespace UpdateManagerUI
 
         private bool ShowInstallForm(string productTitle) 
         {
-            bool retValue = false;
             using (UpdateForm form = new UpdateForm(productTitle)) 
             {
                 form.ActionLabelText = Properties.Resources.DownloadCompleteText;
@@ -241,14 +239,12 @@ namespace UpdateManagerUI
                 DialogResult result = form.ShowDialog();            
                 // The designer gives Install a DialogResult of OK and the multi-use button Cancel,
                 // so only Install returns true.
-                retValue = (result == DialogResult.OK);
+                return result == DialogResult.OK;
             }
-            return retValue;
         }
 
         private bool ShowUpdate(string productTitle, string updateVersion) 
         {
-            bool retValue=true;
             using (UpdateForm form = new UpdateForm(productTitle)) 
             {
                 form.ActionLabelText = Properties.Resources.UpdateAvailableTextPart1 + updateVersion + Properties.Resources.UpdateAvailableTextPart2;
@@ -258,9 +254,8 @@ namespace UpdateManagerUI
                 form.IsDownloadVisible = true;         // Show Download button.
                 form.IsProgressBarVisible = false;
                 DialogResult result = form.ShowDialog();            
-                retValue = (result == DialogResult.OK);
+                return result == DialogResult.OK;
             }
-            return retValue;
         }
 
         private void ShowNoUpdateForm(string productTitle) 
