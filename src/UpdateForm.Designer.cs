@@ -12,7 +12,7 @@ namespace UpdateManagerUI
         private System.Windows.Forms.Button _downloadButton;
         private System.Windows.Forms.Button _installButton;
         private System.Windows.Forms.Panel panel1;
-        private System.Windows.Forms.Label NewStatementFromTemplatesLabel;
+        private System.Windows.Forms.Label _headingLabel;
         private System.Windows.Forms.ToolTip toolTip1;
         private System.Windows.Forms.ProgressBar _progressBar;
         private System.Windows.Forms.RichTextBox _actionLabel;
@@ -36,7 +36,7 @@ namespace UpdateManagerUI
             this._installButton = new System.Windows.Forms.Button();
             this._downloadButton = new System.Windows.Forms.Button();
             this.MultiUseButton = new System.Windows.Forms.Button();
-            this.NewStatementFromTemplatesLabel = new System.Windows.Forms.Label();
+            this._headingLabel = new System.Windows.Forms.Label();
             this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
             this._progressBar = new System.Windows.Forms.ProgressBar();
             this._actionLabel = new System.Windows.Forms.RichTextBox();
@@ -85,11 +85,11 @@ namespace UpdateManagerUI
             this.MultiUseButton.Name = "MultiUseButton";
             this.MultiUseButton.UseVisualStyleBackColor = false;
             // 
-            // NewStatementFromTemplatesLabel
+            // _headingLabel
             // 
-            resources.ApplyResources(this.NewStatementFromTemplatesLabel, "NewStatementFromTemplatesLabel");
-            this.NewStatementFromTemplatesLabel.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(102)))), ((int)(((byte)(255)))));
-            this.NewStatementFromTemplatesLabel.Name = "NewStatementFromTemplatesLabel";
+            resources.ApplyResources(this._headingLabel, "_headingLabel");
+            this._headingLabel.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(102)))), ((int)(((byte)(255)))));
+            this._headingLabel.Name = "_headingLabel";
             // 
             // _progressBar
             // 
@@ -124,7 +124,7 @@ namespace UpdateManagerUI
             this.BackColor = System.Drawing.Color.White;
             this.Controls.Add(this.panel2);
             this.Controls.Add(this._actionLabel);
-            this.Controls.Add(this.NewStatementFromTemplatesLabel);
+            this.Controls.Add(this._headingLabel);
             this.Controls.Add(this.panel1);
             this.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(51)))), ((int)(((byte)(51)))), ((int)(((byte)(51)))));
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
